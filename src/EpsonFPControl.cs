@@ -1,0 +1,117 @@
+namespace EpsonFP2
+{
+    using System;
+    using System.Collections;
+    using System.Runtime.InteropServices;
+    using System.Runtime.InteropServices.ComTypes;
+    using System.Threading;
+
+    [TypeLibType(TypeLibTypeFlags.FHidden), ClassInterface(ClassInterfaceType.None)]
+    public sealed partial class __EpsonFPControl_SinkHelper
+    {
+        public void FPError(ref short a, ref int b)
+        {
+            // A sink with no delegate ignores the event rather than throwing.
+            if (this.m_FPErrorDelegate != null)
+            {
+                this.m_FPErrorDelegate(ref a, ref b);
+            }
+        }
+
+        internal __EpsonFPControl_SinkHelper()
+        {
+            this.m_dwCookie = 0;
+            this.m_FPErrorDelegate = null;
+        }
+    }
+
+    internal sealed partial class __EpsonFPControl_EventProvider : IDisposable
+    {
+        private void Init()
+        {
+            IConnectionPoint point;
+            Guid guid = new Guid(new byte[] { 0xab, 0xcc, 0x6f, 0x5e, 140, 8, 0xdf, 0x43, 0x86, 0x40, 120, 0x56, 0xfb, 0x37, 0x33, 0x75 });
+            this.m_ConnectionPointContainer.FindConnectionPoint(ref guid, out point);
+            this.m_ConnectionPoint = (IConnectionPoint) point;
+            this.m_aEventSinkHelpers = new ArrayList();
+        }
+
+        public void add_FPError(__EpsonFPControl_FPErrorEventHandler A_0)
+        {
+            // Adds and removes lock on this provider, so list and connection changes never
+            // interleave.
+            Monitor.Enter(this);
+            try
+            {
+                // The connection point is found lazily on first subscription and again after the
+                // last handler was removed.
+                if (this.m_ConnectionPoint == null)
+                {
+                    this.Init();
+                }
+                __EpsonFPControl_SinkHelper helper = new __EpsonFPControl_SinkHelper();
+                int pdwCookie = 0;
+                // Advise runs before the delegate is set, so an event raised during Advise finds a
+                // null delegate and FPError does nothing.
+                this.m_ConnectionPoint.Advise(helper, out pdwCookie);
+                helper.m_dwCookie = pdwCookie;
+                helper.m_FPErrorDelegate = A_0;
+                this.m_aEventSinkHelpers.Add(helper);
+            }
+            finally
+            {
+                Monitor.Exit(this);
+            }
+        }
+
+        public void remove_FPError(__EpsonFPControl_FPErrorEventHandler A_0)
+        {
+            Monitor.Enter(this);
+            try
+            {
+                if (this.m_aEventSinkHelpers != null)
+                {
+                    int num = this.m_aEventSinkHelpers.Count;
+                    for (int i = 0; i < num; i++)
+                    {
+                        __EpsonFPControl_SinkHelper helper = (__EpsonFPControl_SinkHelper) this.m_aEventSinkHelpers[i];
+                        if ((helper.m_FPErrorDelegate != null) && helper.m_FPErrorDelegate.Equals(A_0))
+                        {
+                            // The helper is taken out of the list before Unadvise, so if Unadvise
+                            // throws, the list no longer holds it and the cookie is not retried.
+                            this.m_aEventSinkHelpers.RemoveAt(i);
+                            this.m_ConnectionPoint.Unadvise(helper.m_dwCookie);
+                            // num is the count read before RemoveAt, so num <= 1 means the list is
+                            // now empty; the connection point is released and nulled so the next
+                            // add_FPError calls Init again.
+                            if (num <= 1)
+                            {
+                                Marshal.ReleaseComObject(this.m_ConnectionPoint);
+                                this.m_ConnectionPoint = null;
+                                this.m_aEventSinkHelpers = null;
+                            }
+                            // Only the first helper whose delegate matches is removed; a handler
+                            // added twice needs two removals.
+                            break;
+                        }
+                    }
+                }
+            }
+            finally
+            {
+                Monitor.Exit(this);
+            }
+        }
+
+        public __EpsonFPControl_EventProvider(object A_0)
+        {
+            this.m_ConnectionPointContainer = (IConnectionPointContainer) A_0;
+        }
+
+        public void Dispose()
+        {
+            this.Finalize();
+            GC.SuppressFinalize(this);
+        }
+    }
+}
