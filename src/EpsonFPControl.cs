@@ -32,7 +32,7 @@ namespace EpsonFP2
             IConnectionPoint point;
             Guid guid = new Guid(new byte[] { 0xab, 0xcc, 0x6f, 0x5e, 140, 8, 0xdf, 0x43, 0x86, 0x40, 120, 0x56, 0xfb, 0x37, 0x33, 0x75 });
             this.m_ConnectionPointContainer.FindConnectionPoint(ref guid, out point);
-            this.m_ConnectionPoint = (IConnectionPoint) point;
+            this.m_ConnectionPoint = point;
             this.m_aEventSinkHelpers = new ArrayList();
         }
 
@@ -50,11 +50,9 @@ namespace EpsonFP2
                     this.Init();
                 }
                 __EpsonFPControl_SinkHelper helper = new __EpsonFPControl_SinkHelper();
-                int pdwCookie = 0;
                 // Advise runs before the delegate is set, so an event raised during Advise finds a
                 // null delegate and FPError does nothing.
-                this.m_ConnectionPoint.Advise(helper, out pdwCookie);
-                helper.m_dwCookie = pdwCookie;
+                this.m_ConnectionPoint.Advise(helper, out helper.m_dwCookie);
                 helper.m_FPErrorDelegate = A_0;
                 this.m_aEventSinkHelpers.Add(helper);
             }
