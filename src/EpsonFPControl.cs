@@ -69,8 +69,8 @@ namespace EpsonFP2
             {
                 if (this.m_aEventSinkHelpers != null)
                 {
-                    int num = this.m_aEventSinkHelpers.Count;
-                    for (int i = 0; i < num; i++)
+                    int count = this.m_aEventSinkHelpers.Count;
+                    for (int i = 0; i < count; i++)
                     {
                         __EpsonFPControl_SinkHelper helper = (__EpsonFPControl_SinkHelper) this.m_aEventSinkHelpers[i];
                         if ((helper.m_FPErrorDelegate != null) && helper.m_FPErrorDelegate.Equals(A_0))
@@ -79,10 +79,10 @@ namespace EpsonFP2
                             // throws, the list no longer holds it and the cookie is not retried.
                             this.m_aEventSinkHelpers.RemoveAt(i);
                             this.m_ConnectionPoint.Unadvise(helper.m_dwCookie);
-                            // num is the count read before RemoveAt, so num <= 1 means the list is
+                            // count is read before RemoveAt, so count <= 1 means the list is
                             // now empty; the connection point is released and nulled so the next
                             // add_FPError calls Init again.
-                            if (num <= 1)
+                            if (count <= 1)
                             {
                                 Marshal.ReleaseComObject(this.m_ConnectionPoint);
                                 this.m_ConnectionPoint = null;
