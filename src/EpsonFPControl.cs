@@ -30,7 +30,7 @@ namespace EpsonFP2
         private void Init()
         {
             IConnectionPoint point;
-            Guid guid = new Guid(new byte[] { 0xab, 0xcc, 0x6f, 0x5e, 140, 8, 0xdf, 0x43, 0x86, 0x40, 120, 0x56, 0xfb, 0x37, 0x33, 0x75 });
+            Guid guid = typeof(__EpsonFPControl).GUID;
             this.m_ConnectionPointContainer.FindConnectionPoint(ref guid, out point);
             this.m_ConnectionPoint = point;
             this.m_aEventSinkHelpers = new ArrayList();
